@@ -1,0 +1,9 @@
+namespace garbeVio.Models
+{
+    public enum Filter
+    {
+        FavoritedEvents,
+        PastEvents,
+        UpcomingEvents
+    }
+}

@@ -1,0 +1,8 @@
+namespace garbeVio.Themes
+{
+    public enum ThemeEnum
+    {
+        Default,
+        Alternative
+    }
+}
