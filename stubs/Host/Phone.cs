@@ -100,6 +100,7 @@ namespace garbeVio.Host
             var screen = new StringBuilder($"== {page.Title}{Environment.NewLine}");
             foreach (var element in Descendants(page))
             {
+                // A list's empty view is shown with its rows, not again here.
                 if (element is Label label && !(element.Parent is Layout<View> layout && layout.Parent is ItemsView))
                     screen.AppendLine(Texts(label));
                 if (element is ItemsView list)
