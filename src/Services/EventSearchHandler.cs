@@ -20,7 +20,8 @@ namespace garbeVio.Services
             {
                 var allEvents = await DependencyService.Get<IEventsService>().GetEvents(null);
                 // A newer query may have been typed during the load; its own call sets the suggestions.
-                if (Query != newValue) return;
+                if (Query != newValue)
+                    return;
 
                 // Lowering both sides gives a case-insensitive substring match on Name.
                 ItemsSource = allEvents
