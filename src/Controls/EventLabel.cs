@@ -1,4 +1,3 @@
-using System.Runtime.CompilerServices;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
@@ -13,7 +12,7 @@ namespace garbeVio.Controls
         /// <summary>
         /// The label title data used throughout the application
         /// </summary>
-        public static readonly BindableProperty LabelProperty = BindableProperty.Create(nameof(Label), typeof(string), typeof(EventLabel), null, BindingMode.OneWay, null, null, null, null);
+        public static readonly BindableProperty LabelProperty = BindableProperty.Create(nameof(Label), typeof(string), typeof(EventLabel));
         /// <summary>
         /// Title line shown in the "label" span; each change is copied into that span by
         /// OnPropertyChanged.
@@ -22,18 +21,18 @@ namespace garbeVio.Controls
         {
             get
             {
-                return (string)GetValue(EventLabel.LabelProperty);
+                return (string)GetValue(LabelProperty);
             }
             set
             {
-                SetValue(EventLabel.LabelProperty, value);
+                SetValue(LabelProperty, value);
             }
         }
 
         /// <summary>
         /// The label details data used throughout the application
         /// </summary>
-        public static readonly BindableProperty TextProperty = BindableProperty.Create(nameof(Text), typeof(string), typeof(EventLabel), null, BindingMode.OneWay, null, null, null, null);
+        public static readonly BindableProperty TextProperty = BindableProperty.Create(nameof(Text), typeof(string), typeof(EventLabel));
         /// <summary>
         /// Hides Label.Text with a separate bindable property, so the details go to the "text" span
         /// instead of replacing the formatted text.
@@ -42,11 +41,11 @@ namespace garbeVio.Controls
         {
             get
             {
-                return (string)GetValue(EventLabel.TextProperty);
+                return (string)GetValue(TextProperty);
             }
             set
             {
-                SetValue(EventLabel.TextProperty, value);
+                SetValue(TextProperty, value);
             }
         }
 

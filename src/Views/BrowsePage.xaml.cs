@@ -50,7 +50,7 @@ namespace garbeVio.Views
                 case Filter.PastEvents:
                     // Both past and upcoming compare inclusively, so an event dated exactly at
                     // today's midnight matches both.
-                    this.eventsFilter.Predicate = x => (x.Date <= now);
+                    this.eventsFilter.Predicate = x => x.Date <= now;
                     this.eventsFilter.ShouldSortDescending = true;
                     break;
                 case Filter.UpcomingEvents:
